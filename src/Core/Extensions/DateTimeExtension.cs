@@ -1,0 +1,16 @@
+using System.Globalization;
+using Int.Core.Extensions;
+
+namespace Core.Extensions
+{
+    public static class DateTimeExtension
+    {
+        public static string DateFromEpochSeconds(this string input)
+        {
+            var output = "-";
+            if (!string.IsNullOrEmpty(input))
+                output = input.UtsToDateTime().ToString("dd-MM-yyyy - HH:mm:ss", CultureInfo.InvariantCulture);
+            return output;
+        }
+    }
+}

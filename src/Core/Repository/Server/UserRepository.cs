@@ -1,0 +1,12 @@
+using Core.BL;
+
+namespace Core.Repository.Server
+{
+    public class UserRepository :RepositoryBase<UserModel>
+    {
+        public UserRepository()
+        {
+            
+        }
+    }
+}
