@@ -13,9 +13,7 @@ using Core.REST.Server;
 using Int.Core.Application.Exception;
 using Int.Core.Data.Repository.ContractRepository;
 using Int.Core.Network;
-using Int.Core.Network.Contract;
 using Int.Core.Network.Singleton;
-using Int.Core.Util;
 using Newtonsoft.Json;
 using static Core.Constans;
 
@@ -316,7 +314,8 @@ namespace Core
         
         /// <summary>
         /// Rebuilds the whole list with only the matching car's Visible changed and writes it back.
-        /// The list is in CarCollections order, which is the reverse of stored order.
+        /// The list is built in CarCollections order, the reverse of stored order, so it is
+        /// reversed again to be written back in stored order.
         /// </summary>
         private void HideOrShowCarLocal(int idCar, bool visibility = false)
         {
@@ -336,7 +335,7 @@ namespace Core
                 else copyList.Add(model);
             }
 
-            Car.Add(copyList);
+            Car.Add(copyList.Reverse());
         }
 
         public global::RestSharp.IRestResponse ShowCar(ICar carCode)
@@ -487,7 +486,7 @@ namespace Core
                             // login reply has been saved.
                             if (UserTypeLogin == TypeApplication.Admin) GetUsersCollection(objss => { callback(objss); });
                             callback(obj);
-                        });
+                        }, e => callback(obj));
                         // Runs whether the login succeeded or failed, with that response's error
                         // type.
                         finish(obj.LocalError.Item2);
@@ -634,11 +633,8 @@ namespace Core
                     () => { },
                     obj =>
                     {
-                        if (obj != ErrorType.NoError)
-                        {
-                            errors(null);
-                            return;
-                        }
+                        // A failed login's reply already reached errors through the callback.
+                        if (obj != ErrorType.NoError) return;
 
                         // Admin status is taken from the first car in reversed order. An empty car
                         // list leaves Type unchanged.

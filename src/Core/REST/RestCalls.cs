@@ -2,7 +2,6 @@ using System.Linq;
 using System.Net.Sockets;
 using Int.Core.Network;
 using Int.Core.Network.Singleton;
-using Int.Core.Utils;
 using RestSharp;
 
 namespace Core.REST

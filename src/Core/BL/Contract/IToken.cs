@@ -1,5 +1,3 @@
-using Int.Core.REST;
-
 namespace Core.BL.Contract
 {
     /// <summary>

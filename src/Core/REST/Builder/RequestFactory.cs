@@ -42,10 +42,10 @@ namespace Core.REST.Builder
                 mResponse.ErrorHttpClient = response.ErrorMessage;
                 mResponse.ServerContent = Tuple.Create<string, List<string>>(response?.Content,
                     new List<string>() {response.ErrorMessage});
-                mResponse.LocalError = Tuple.Create(response.ErrorMessage, ErrorType.ApiGeneralError);
+                mResponse.LocalError = Tuple.Create(response.ErrorMessage, response.IsSuccessful ? ErrorType.NoError : ErrorType.ApiGeneralError);
                 if ((int) response.StatusCode == 404)
                 {
-                    var msg = (mResponse as MResponse<T>)?.Message;
+                    var msg = mResponse.Message;
                     mResponse.LocalError = Tuple.Create(msg, ErrorType.ApiCallBackServer);
                 }
 

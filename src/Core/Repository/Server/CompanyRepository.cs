@@ -1,5 +1,4 @@
 using Core.BL;
-using Int.Core.Application.Singleton;
 using Int.Droid.Data.Repository;
 
 namespace Core.Repository.Server
