@@ -29,9 +29,11 @@ namespace Tests
             ApiConstants.BaseUrl = Server.BaseUrl;
             App.CurrentCarModel = null;
             App.FromNotification = false;
+            App.StorylineAdded = false;
+            App.Response = ResponseLocal.Ok;
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Server.Dispose();
         }

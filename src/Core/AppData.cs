@@ -572,6 +572,9 @@ namespace Core
             {
                 ReleaseMode(obj =>
                     {
+                        // A failed reply is kept for the Login screen's error banner.
+                        if (obj.LocalError.Item2 != ErrorType.NoError)
+                            Response = obj.LocalError.Item2 == ErrorType.Network ? ResponseLocal.Internet : ResponseLocal.Server;
                     },
                     null,
                     obj =>

@@ -7,7 +7,7 @@ using Android.Widget;
 using Android.Views;
 using Com.Bumptech.Glide;
 using Core;
-using Core.Constans;
+using static Core.Constans;
 using Core.Extensions;
 using Core.Resource.Page;
 using Droid.Page;

@@ -13,14 +13,12 @@ using Core.Resource.Page;
 using Core.Utils;
 using Int.Core.Network;
 using Com.OneSignal;
-using Core.System;
-using Core.System.Notification;
 using Java.Interop;
 using static Android.Arch.Lifecycle.Lifecycle;
 using Plugin.CurrentActivity;
 using Droid.Page.My;
 using Droid.Page.News;
-using Core.Constans;
+using static Core.Constans;
 
 namespace Droid.Notification
 {
@@ -142,7 +140,7 @@ namespace Droid.Notification
             var flags = ActivityFlags.SingleTop | ActivityFlags.NewTask;
 
             switch (notification.Type) {
-                case NotificationType.Story:
+                case TypeNotification.News:
                     // Set before navigation so the target screen can tell it was opened from a
                     // push.
                     AppData.Instance.FromNotification = true;
@@ -152,13 +150,13 @@ namespace Droid.Notification
                     intent = new Intent(context, typeof(NewsDetails));
                     intent.PutExtra("news_id", idStory);
                     break;
-                case NotificationType.Storyline:
+                case TypeNotification.Storyline:
                     AppData.Instance.FromNotification = true;
                     int.TryParse(((SimpleNotification) notification).Id, out var idStream);
                     intent = new Intent(context, typeof(MyCarDetails));
                     intent.PutExtra("carid_storyLine", idStream);
                     break;
-                case NotificationType.Car:
+                case TypeNotification.Car:
                     AppData.Instance.FromNotification = true;
                     int.TryParse(((SimpleNotification) notification).Id, out var carId);
                     // Admins land on the admin car list, every other user type on their own car

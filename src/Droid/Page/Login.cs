@@ -10,7 +10,7 @@ using Int.Core.Network;
 using System;
 using Core.Resource.Page.Translate.Login;
 using Core.REST;
-using Core.Constans;
+using static Core.Constans;
 using Core.Utils;
 using Droid.Page.My;
 

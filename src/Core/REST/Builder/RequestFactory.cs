@@ -86,7 +86,8 @@ namespace Core.REST.Builder
                 using (var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
                 {
                     var connect = socket.BeginConnect("www.google.com", 80, null, null);
-                    return connect.AsyncWaitHandle.WaitOne(3000, true);
+                    // The connect also completes when it fails, so only a made connection counts.
+                    return connect.AsyncWaitHandle.WaitOne(3000, true) && socket.Connected;
                 }
             }
             catch

@@ -9,7 +9,6 @@ using Core.BL.Car;
 using Core.Resource.Page.Translate;
 using Core.Resource.Page.Translate.MyCarList;
 using Int.Core.Network.Singleton;
-using Int.Droid.Adnroid;
 using Int.Droid.Extensions;
 
 namespace Droid.Page.My

@@ -11,13 +11,11 @@ using Android.Content.PM;
 using Int.Droid.Extensions;
 using Core;
 using Core.Resource.Page;
-using Core.Constans;
-using Int.Droid.Common.Interface;
+using static Core.Constans;
 using Int.Core.Network.Singleton;
 using System.Threading;
 using Core.Extensions;
 using Droid.Adapter;
-using Int.Core.Proxy.Response;
 
 namespace Droid.Page.My
 {

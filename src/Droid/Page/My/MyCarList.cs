@@ -10,10 +10,8 @@ using Core;
 using Core.BL.Car;
 using Core.Resource.Page.Translate.MyCarList;
 using Int.Core.Network.Singleton;
-using Int.Droid.Common.Interface;
 using Int.Droid.Controllers.PagerAnimated;
 using Int.Droid.Extensions;
-using Int.Droid.ViewPagerIndicator;
 
 namespace Droid.Page.My
 {

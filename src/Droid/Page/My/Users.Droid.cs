@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using Int.Droid.Extensions;
 using Int.Core.Network.Singleton;
-using Int.Core.BL;
 using Core.BL;
 using Core;
 using Droid.Adapter;

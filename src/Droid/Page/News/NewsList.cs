@@ -11,7 +11,6 @@ using Core.BL;
 using Core.Resource.Page.Translate.NewsList;
 using Int.Core.Network.Singleton;
 using Int.Droid.Controllers.PagerAnimated;
-using Int.Droid.ViewPagerIndicator;
 
 namespace Droid.Page.News
 {

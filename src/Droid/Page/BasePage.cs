@@ -1,0 +1,82 @@
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Widget;
+using Com.Bumptech.Glide;
+using Core.Resource.Page.Translate.Cross;
+using Int.Droid.Factories.Activity;
+using Square.Picasso;
+
+namespace Droid.Page
+{
+    /// <summary>
+    /// The app's screens: the layout is set and its views found, filled, translated and wired once,
+    /// when the activity is created; the handlers are removed and the wait dialog closed when it
+    /// is destroyed.
+    /// </summary>
+    public abstract class BasePage : ComponentActivity
+    {
+        private ProgressDialog _dialog;
+
+        protected abstract int LayoutResource { get; }
+
+        protected abstract void FindViews();
+
+        protected abstract void InitViews();
+
+        protected abstract void TranslateViews();
+
+        protected abstract void HandlerViews();
+
+        protected abstract void RemoveHandlerViews();
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            SetContentView(LayoutResource);
+            FindViews();
+            InitViews();
+            TranslateViews();
+            HandlerViews();
+        }
+
+        protected override void OnDestroy()
+        {
+            RemoveHandlerViews();
+            DismissDialog();
+            base.OnDestroy();
+        }
+
+        public void GoToActivity<T>() where T : Activity => StartActivity(new Intent(this, typeof(T)));
+
+        public void GoToBackActivity() => Finish();
+
+        public void ShowDialog()
+        {
+            DismissDialog();
+            _dialog = new ProgressDialog(this);
+            _dialog.SetMessage(RCross.Wait);
+            _dialog.SetCancelable(false);
+            _dialog.Show();
+        }
+
+        public void DismissDialog()
+        {
+            _dialog?.Dismiss();
+            _dialog = null;
+        }
+
+        /// <summary>
+        /// A photo on the device, by its file path.
+        /// </summary>
+        protected void LoadImage(string path, ImageView imageView) =>
+            Picasso.With(this).Load(Android.Net.Uri.FromFile(new Java.IO.File(path)))
+                .Error(Resource.Drawable.car_image_placeholder).Into(imageView);
+
+        protected void LoadImageWithPlaceholder(string url, ImageView imageView, int placeholder) =>
+            Glide.With(this).Load(url).Error(placeholder).Placeholder(placeholder).Into(imageView);
+
+        protected void LoadUrl(string url, ImageView imageView) =>
+            LoadImageWithPlaceholder(url, imageView, Resource.Drawable.car_image_placeholder);
+    }
+}
