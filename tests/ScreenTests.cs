@@ -7,14 +7,14 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The app's screens on the Android stand-in, driven as the device console drives them,
-    /// against the backend stand-in.
+    /// Runs the app on the Android stand-in and drives it as the device console does.
     /// </summary>
-    public class ScreenTests : AppFixture
+    public abstract class ScreenFixture : AppFixture
     {
         public override void Dispose()
         {
             Screen.Quit();
+            Screen.DeniedPermissions.Clear();
             base.Dispose();
         }
 
@@ -46,7 +46,13 @@ namespace Tests
         protected static string Line(string screen, string id) => screen.Split('\n').First(line => line.StartsWith(id + " ")).TrimEnd();
 
         protected static int Count(string screen, string id) => screen.Split('\n').Count(line => line.StartsWith(id + " "));
+    }
 
+    /// <summary>
+    /// The app's screens, against the backend stand-in.
+    /// </summary>
+    public class ScreenTests : ScreenFixture
+    {
         [Theory]
         [InlineData(null, null, "Login")]
         [InlineData("owner@example.com", "owner", "Dashboard")]

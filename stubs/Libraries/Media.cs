@@ -33,8 +33,6 @@ namespace Plugin.Media
         public static void Queue(string path) => Picks.Enqueue(path == null ? null
             : File.Exists(path) ? Path.GetFullPath(path) : throw new FileNotFoundException("No such file: " + path, path));
 
-        public Task<bool> Initialize() => Task.FromResult(true);
-
         /// <summary>
         /// The next queued file; null when the pick is cancelled or none is queued. Done at once,
         /// so the caller's await goes on on its own thread.
