@@ -98,8 +98,8 @@ namespace Droid.Notification
             // Drops a received but unopened notification if the app went to the background between
             // receipt and the posted callback.
             if (notification == null || (!notification.IsOpen && IsBackground)) return;
-            // Users of type Login get no navigation from pushes; the other user types do.
-            if(AppData.Instance.UserTypeLogin != TypeApplication.Login) ManageNotification(notification);
+            // Guests get no navigation from pushes; owners and admins do.
+            if(AppData.Instance.UserTypeLogin != TypeApplication.Guest) ManageNotification(notification);
         }
 
         private void ManageNotification(BaseNotification notification) {
