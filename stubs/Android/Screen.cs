@@ -103,8 +103,8 @@ public static class Screen
     }
 
     /// <summary>The front activity's name; each view with an id: `id type "text"` (or hint:"..."),
-    /// gone/invisible, image:WHAT; open dialogs; the HUD; the toasts since the last Render.</summary>
-    public static string Render() => Snap(true);
+    /// gone/invisible, image:WHAT; open dialogs; the HUD; the toasts since the last Render that cleared them.</summary>
+    public static string Render(bool clearToasts = true) => Snap(clearToasts);
 
     private static string Snap(bool clear)
     {

@@ -103,7 +103,7 @@ namespace Device
                     break;
                 case "wait" when rest.Length > 0:
                     Screen.Settle();
-                    for (var clock = Stopwatch.StartNew(); !Screen.Render().Contains(rest); Screen.Settle(100, 1000))
+                    for (var clock = Stopwatch.StartNew(); !Screen.Render(false).Contains(rest); Screen.Settle(100, 1000))
                         if (clock.Elapsed.TotalSeconds > 20) throw new TimeoutException($"\"{rest}\" did not show in 20 s");
                     break;
                 default:

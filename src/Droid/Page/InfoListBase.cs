@@ -13,7 +13,6 @@ namespace Droid.Page
     {
         public class PageViewHolder
         {
-            public View Page;
             public TextView MainTitle, Subtitle, MainText, ReadMore, Name;
             public ImageView Image, DeleteButton;
             public LinearLayout SubtitleContainer, ImageContainer;
@@ -59,7 +58,6 @@ namespace Droid.Page
 
         private static PageViewHolder Holder(View page) => new PageViewHolder
         {
-            Page = page,
             MainTitle = page.FindViewById<TextView>(Resource.Id.page_title),
             Subtitle = page.FindViewById<TextView>(Resource.Id.page_subtitle),
             SubtitleContainer = page.FindViewById<LinearLayout>(Resource.Id.page_subtitleContainer),

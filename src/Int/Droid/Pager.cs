@@ -14,7 +14,6 @@ namespace Int.Droid.Controllers.PagerAnimated
         public class PagerItemClickEventArgs : EventArgs
         {
             public T PageData { get; set; }
-            public int Position { get; set; }
         }
 
         private readonly Func<View> _inflate;
@@ -39,7 +38,7 @@ namespace Int.Droid.Controllers.PagerAnimated
             var page = _inflate();
             OnTap(page, selected);
             _init(page, Items[position]);
-            page.Click += (sender, e) => ItemClick?.Invoke(this, new PagerItemClickEventArgs {PageData = Items[position], Position = position});
+            page.Click += (sender, e) => ItemClick?.Invoke(this, new PagerItemClickEventArgs {PageData = Items[position]});
             return page;
         }
 

@@ -22,12 +22,12 @@ namespace Core.Resource.Page.Manager
 
         public string this[string key] => _texts.TryGetValue(key, out var text) ? text : key;
 
-        public static Language FromResource(Locale locale, IParser parser = null)
+        public static Language FromResource(Locale locale)
         {
             var name = "Core.Resource." + (locale == Locale.English ? "en" : locale.ToString()) + ".txt";
             using (var stream = typeof(Language).Assembly.GetManifestResourceStream(name))
             using (var reader = new StreamReader(stream))
-                return new Language((parser ?? new KeyValueParser()).Parse(reader.ReadToEnd()));
+                return new Language(new KeyValueParser().Parse(reader.ReadToEnd()));
         }
     }
 
