@@ -106,6 +106,8 @@ namespace Tests
         public void ForgotPasswordSendsTheRecoveryAndReturnsToLogin()
         {
             Start();
+            Run(() => Screen.Tap("tv_forgotpass"));
+            Assert.Equal("Login", Title(Run(Screen.Back)));
             Assert.Equal("ResetPassword", Title(Run(() => Screen.Tap("tv_forgotpass"))));
             Assert.Contains($"toast: {RErrors.MessageError}", Run(() => Screen.Tap("bt_send")));
             Screen.Type("tv_user", "owner@example.com");
@@ -133,6 +135,9 @@ namespace Tests
 
             Assert.Equal("Login", Title(Run(() => Screen.Tap("menu_logout"))));
             Assert.Empty(App.GetLogin);
+            Assert.Empty(App.CarCollections);
+            Run(() => Screen.Tap("bt_skip"));
+            Assert.Equal(3, Count(Run(() => Screen.Tap("menu_news")), "pager_page"));
         }
 
         [Fact]
@@ -184,6 +189,7 @@ namespace Tests
             Run(Screen.Back);
 
             Assert.Equal("Dashboard", Title(Run(() => Screen.Tap("buttonHome"))));
+            Assert.Equal("(no activity)", Title(Run(Screen.Back)));
         }
 
         [Fact]

@@ -74,6 +74,10 @@ namespace Tests
             using var http = new HttpClient();
             var sizes = entry.Photo.Select(url => SKBitmap.Decode(http.GetByteArrayAsync(Server.BaseUrl + url).Result)).Select(b => (b.Width, b.Height));
             Assert.Equal(new[] {(667, 1000), (1000, 750)}, sizes);
+
+            Assert.Equal("CarListAdmin", Title(Run(Screen.Back)));
+            Assert.Contains(App.CarCollections.Single(c => c.IdCar == car.Id).StoryLine, s => s.SummaryStatus == "Doors painted");
+            Assert.Equal("(no activity)", Title(Run(Screen.Back)));
         }
 
         [Fact]

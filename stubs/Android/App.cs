@@ -110,6 +110,16 @@ internal static class Am
     internal static void Start(Intent intent) => Looper.MainLooper.Post(() =>
     {
         var top = Top;
+        Activity below;
+        lock (Stack) below = (intent.Flags & ActivityFlags.ClearTop) != 0 ? Stack.LastOrDefault(a => a.GetType() == intent.Component) : null;
+        if (below != null)
+        {
+            // ClearTop: the screens above it close, and it is made anew unless SingleTop keeps it.
+            while (Top != below) Kill(Top);
+            if ((intent.Flags & ActivityFlags.SingleTop) == 0) Kill(below);
+            top = Top;
+        }
+
         if (top?.GetType() == intent.Component && (intent.Flags & ActivityFlags.SingleTop) != 0)
         {
             Move(top, Math.Min(top.State, 2));

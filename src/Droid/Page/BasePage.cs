@@ -47,7 +47,10 @@ namespace Droid.Page
             base.OnDestroy();
         }
 
-        public void GoToActivity<T>() where T : Activity => StartActivity(new Intent(this, typeof(T)));
+        /// <summary>
+        /// A screen already on the back stack is returned to, and the screens above it close.
+        /// </summary>
+        public void GoToActivity<T>() where T : Activity => StartActivity(new Intent(this, typeof(T)).AddFlags(ActivityFlags.ClearTop));
 
         public void GoToBackActivity() => Finish();
 

@@ -60,7 +60,7 @@ namespace Droid.Page
         private void Logout_Click(object sender, EventArgs e)
         {
             AppData.Instance.ClearAllData();
-            GoToActivity<Login>();
+            GoToActivity<Splash>();
             Finish();
         }
     }

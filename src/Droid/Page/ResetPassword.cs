@@ -40,6 +40,12 @@ namespace Droid.Page
 
         protected override void RemoveHandlerViews() => _send.Click -= Send_Click;
 
+        public override void OnBackPressed()
+        {
+            GoToActivity<Login>();
+            Finish();
+        }
+
         private void Send_Click(object sender, EventArgs e)
         {
             var email = _email.Text;
