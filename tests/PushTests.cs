@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Android.Runtime;
 using Com.OneSignal;
 using Core.BL.Notifications;
@@ -59,6 +60,37 @@ namespace Tests
             Assert.DoesNotContain("dialog:", screen);
             if (expected == "NewsDetails") Assert.Equal("news_title TextView \"Winter check-up\"", Line(screen, "news_title"));
             else Assert.Equal(2, App.CurrentCarModel.IdCar);
+        }
+
+        [Theory]
+        [InlineData("{news_id=2}", "{news_id=1}", "news_title TextView \"New paint booth\"")]
+        [InlineData("{carid_storyLine=1}", "{carid_storyLine=3}", "l_myCar_model TextView \"Touring Wagon\"")]
+        public void APushAboutTheScreenInFrontShowsThePushedItem(string first, string second, string expected)
+        {
+            LogIn("owner@example.com", "owner");
+            Push($"{{\"contents\":\"First\",\"data\":\"{first}\"}}", false);
+            var title = Title(Run(() => Screen.DialogButton(true)));
+
+            Push($"{{\"contents\":\"Second\",\"data\":\"{second}\"}}", false);
+            var screen = Run(() => Screen.DialogButton(true));
+
+            Assert.Equal(title, Title(screen));
+            Assert.Equal(expected, Line(screen, expected.Split(' ')[0]));
+        }
+
+        [Fact]
+        public void APushAboutACarTurnsTheAdminsListInFrontToIt()
+        {
+            LogIn("admin@admin.com", "admin");
+
+            Push("{\"contents\":\"Coupe\",\"data\":\"{car_id=2}\"}", false);
+            Run(() => Screen.DialogButton(true));
+
+            var pager = (Int.Droid.Controllers.PagerAnimated.AnimatedPager<Core.BL.Car.CarModel>) typeof(Droid.Page.InfoListBase<Core.BL.Car.CarModel>)
+                .GetProperty("Pager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Screen.Current);
+            Assert.Equal(App.CarCollections.ToList().FindIndex(c => c.IdCar == 2), pager.CurrentItem);
+            Assert.Equal(2, App.CurrentCarModel.IdCar);
+            Assert.False(App.FromNotification);
         }
 
         [Fact]

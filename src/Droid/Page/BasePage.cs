@@ -11,7 +11,7 @@ namespace Droid.Page
 {
     /// <summary>
     /// The app's screens: the layout is set and its views found, filled, translated and wired once,
-    /// when the activity is created; the handlers are removed and the wait dialog closed when it
+    /// when the activity is created (a new Intent fills them again); the handlers are removed and the wait dialog closed when it
     /// is destroyed.
     /// </summary>
     public abstract class BasePage : ComponentActivity
@@ -38,6 +38,17 @@ namespace Droid.Page
             InitViews();
             TranslateViews();
             HandlerViews();
+        }
+
+        /// <summary>
+        /// A push about this screen while it is on top (SingleTop) brings a new Intent: its extras
+        /// are read as at the creation.
+        /// </summary>
+        protected override void OnNewIntent(Intent intent)
+        {
+            base.OnNewIntent(intent);
+            Intent = intent;
+            InitViews();
         }
 
         protected override void OnDestroy()
