@@ -110,13 +110,13 @@ internal static class Am
     internal static void Start(Intent intent) => Looper.MainLooper.Post(() =>
     {
         var top = Top;
-        Activity below;
-        lock (Stack) below = (intent.Flags & ActivityFlags.ClearTop) != 0 ? Stack.LastOrDefault(a => a.GetType() == intent.Component) : null;
-        if (below != null)
+        Activity target;
+        lock (Stack) target = (intent.Flags & ActivityFlags.ClearTop) != 0 ? Stack.LastOrDefault(a => a.GetType() == intent.Component) : null;
+        if (target != null)
         {
             // ClearTop: the screens above it close, and it is made anew unless SingleTop keeps it.
-            while (Top != below) Kill(Top);
-            if ((intent.Flags & ActivityFlags.SingleTop) == 0) Kill(below);
+            while (Top != target) Kill(Top);
+            if ((intent.Flags & ActivityFlags.SingleTop) == 0) Kill(target);
             top = Top;
         }
 

@@ -11,8 +11,8 @@ namespace Droid.Page
 {
     /// <summary>
     /// The app's screens: the layout is set and its views found, filled, translated and wired once,
-    /// when the activity is created (a new Intent fills them again); the handlers are removed and the wait dialog closed when it
-    /// is destroyed.
+    /// when the activity is created (a new Intent fills them again); the handlers are removed and
+    /// the wait dialog closed when it is destroyed.
     /// </summary>
     public abstract class BasePage : ComponentActivity
     {
