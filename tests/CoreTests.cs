@@ -43,6 +43,14 @@ namespace Tests
         }
 
         [Fact]
+        public void APasswordWithAQuoteAndABackslashLogsIn()
+        {
+            Server.State.Users.Single(u => u.Email == "owner@example.com").Password = "own\"er\\";
+
+            Assert.Equal("finish", Login("owner@example.com", "own\"er\\"));
+        }
+
+        [Fact]
         public void WrongPasswordReportsTheServersMessageOnce()
         {
             var calls = 0;

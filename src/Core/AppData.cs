@@ -511,15 +511,16 @@ namespace Core
                 {
                     GetNewsCollection(objd =>
                     {
-                        obj.OnResponse(() => GetClientCollection(objdd => callback(objdd)));
+                        objd.OnResponse(() => GetClientCollection(objdd => { error = objdd.LocalError.Item2; callback(objdd); }),
+                            e => error = objd.LocalError.Item2);
                         callback(objd);
                     });
-                });
+                }, e => error = obj.LocalError.Item2);
 
                 callback(obj);
             });
 
-            // Called after the whole chain with NoError, since error is never reassigned.
+            // Called after the whole chain with the error of the step that failed, or NoError.
             afterLoad?.Invoke(error);
         }
 

@@ -74,7 +74,7 @@ namespace Android.Util
 
 namespace Android.Database
 {
-    public interface ICursor
+    public interface ICursor : IDisposable
     {
         bool MoveToFirst();
         int GetColumnIndex(string columnName);

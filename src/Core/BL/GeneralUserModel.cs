@@ -24,7 +24,7 @@ namespace Core.BL
  
             var generalUser = obj as GeneralUserModel;
             int.TryParse(LastActivity, out var i1);
-            int.TryParse(generalUser.LastActivity, out var i2);
+            int.TryParse(generalUser?.LastActivity, out var i2);
             if (generalUser != null)
                 return i1.CompareTo(i2);
             throw new ArgumentException("Object is not a GeneralUserModel");

@@ -5,7 +5,7 @@ namespace Core.REST
         public const string MediaType = "application/x-www-form-urlencoded";
         public const string MediaTypeJson = "application/json";
 
-        public static string BaseUrl = "http://app.backend.example/";
+        public static string BaseUrl = "https://app.backend.example/";
 
         public static string Login = "api/auth/login";
         

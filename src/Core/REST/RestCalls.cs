@@ -36,9 +36,9 @@ namespace Core.REST
 
         public IRestResponse Login(Core.BL.Contract.IUser login)
         {
-            var body = "{\"email\":\"" + login.Email +
-                       "\"" + ",\"password\":\"" + login.Password + "\"" + ",\"device_token\":\"" + login.DeviceId +
-                       "\"" + "}";
+            var body = "{\"email\":" + Newtonsoft.Json.JsonConvert.ToString(login.Email) +
+                       ",\"password\":" + Newtonsoft.Json.JsonConvert.ToString(login.Password) + ",\"device_token\":" + Newtonsoft.Json.JsonConvert.ToString(login.DeviceId) +
+                       "}";
             return Request(ApiConstants.Login, Method.POST, body, "application/json");
         }
 
@@ -65,13 +65,13 @@ namespace Core.REST
 
         public IRestResponse Recovery(Core.BL.Contract.IUser login)
         {
-            var body = "{\"email\":\"" + login.Email + "\"}";
+            var body = "{\"email\":" + Newtonsoft.Json.JsonConvert.ToString(login.Email) + "}";
             return Request(ApiConstants.Recovery, Method.POST, body, "application/json", typeService: ServiceType.Recovery);
         }
 
         public IRestResponse AddCar(Core.BL.Contract.ICar login)
         {
-            var body = "{\"code\":\"" + login.Code + "\"}";
+            var body = "{\"code\":" + Newtonsoft.Json.JsonConvert.ToString(login.Code) + "}";
             return Request(ApiConstants.AddCar, Method.POST, body, "application/json", typeService: ServiceType.AddCar);
         }
 
@@ -81,7 +81,7 @@ namespace Core.REST
                 "application/json", typeService: ServiceType.AddStoryline);
         }
 
-        public IRestResponse DeleteCar(int idCar) => Request(ApiConstants.DeleteCar + idCar, Method.DELETE, "application/json",
+        public IRestResponse DeleteCar(int idCar) => Request(ApiConstants.DeleteCar + idCar, Method.DELETE, "", "application/json",
             typeService: ServiceType.DeleteCar);
 
         public IRestResponse GetCompanyCollection() =>

@@ -126,8 +126,8 @@ namespace Droid.Page.My
         private void HandlePagerItemClickHandler(object sender, Int.Droid.Controllers.PagerAnimated.PagerAnimatedAdapter<CarModel>.PagerItemClickEventArgs e)
         {
             AppData.Instance.CurrentCarModel = e.PageData;
-            // The StoryLine list is reversed in place, so the car's own list stays reversed and
-            // flips back again on the next click.
+            // The StoryLine list is reversed in place; InitCollection reads the cars again before
+            // the next click, so each click reverses a list in stored order.
             var reveresList = e.PageData.StoryLine;
             reveresList.Reverse();
             var firstStoryLine = reveresList.FirstOrDefault();
@@ -157,8 +157,8 @@ namespace Droid.Page.My
         private void ButtonAddCar_Click(object sender, EventArgs e)
         {
             _fieldSearch.ClearFocus();
-            // Collection is the same list that AppData.Instance.CarCollections returns, so
-            // clearing it also clears the list being enumerated below.
+            // AppData.Instance.CarCollections builds a new list on each read, so clearing
+            // Collection leaves the cars enumerated below in place.
             Collection.Clear();
 
             // An empty search text gives "", which Contains matches for every car.

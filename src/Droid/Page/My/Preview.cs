@@ -131,12 +131,13 @@ namespace Droid.Page.My
                             ? MediaStore.Images.Media.ExternalContentUri
                             : MediaStore.Images.Media.InternalContentUri;
                         // Looks the image up by _id to find its file path on disk, which
-                        // ExifInterface needs.
-                        var cursor = this.ContentResolver.Query(storageLocation, column, "_id=" + id, null, null);
+                        // ExifInterface needs; without a row the Uri's own path is used.
+                        using var cursor = this.ContentResolver.Query(storageLocation, column, "_id=" + id, null, null);
                         if (cursor.MoveToFirst())
                         {
                             filePathColumn = cursor.GetString(cursor.GetColumnIndex(MediaStore.Images.Media.InterfaceConsts.Data));
                         }
+                        else filePathColumn = uri.Path;
                     }
                     catch
                     {
