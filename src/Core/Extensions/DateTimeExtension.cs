@@ -9,7 +9,7 @@ namespace Core.Extensions
         {
             var output = "-";
             if (!string.IsNullOrEmpty(input))
-                output = input.UtsToDateTime().ToString("dd-MM-yyyy - HH:mm:ss", CultureInfo.InvariantCulture);
+                output = input.UtsToDateTime().ToString(Constans.AppDateFormat, CultureInfo.InvariantCulture);
             return output;
         }
     }

@@ -39,7 +39,7 @@ namespace Core.REST
             var body = "{\"email\":" + Newtonsoft.Json.JsonConvert.ToString(login.Email) +
                        ",\"password\":" + Newtonsoft.Json.JsonConvert.ToString(login.Password) + ",\"device_token\":" + Newtonsoft.Json.JsonConvert.ToString(login.DeviceId) +
                        "}";
-            return Request(ApiConstants.Login, Method.POST, body, "application/json");
+            return Request(ApiConstants.Login, Method.POST, body, ApiConstants.MediaTypeJson);
         }
 
         public IRestResponse ViewStoryline(int storyLineId)
@@ -66,22 +66,22 @@ namespace Core.REST
         public IRestResponse Recovery(Core.BL.Contract.IUser login)
         {
             var body = "{\"email\":" + Newtonsoft.Json.JsonConvert.ToString(login.Email) + "}";
-            return Request(ApiConstants.Recovery, Method.POST, body, "application/json", typeService: ServiceType.Recovery);
+            return Request(ApiConstants.Recovery, Method.POST, body, ApiConstants.MediaTypeJson, typeService: ServiceType.Recovery);
         }
 
         public IRestResponse AddCar(Core.BL.Contract.ICar login)
         {
             var body = "{\"code\":" + Newtonsoft.Json.JsonConvert.ToString(login.Code) + "}";
-            return Request(ApiConstants.AddCar, Method.POST, body, "application/json", typeService: ServiceType.AddCar);
+            return Request(ApiConstants.AddCar, Method.POST, body, ApiConstants.MediaTypeJson, typeService: ServiceType.AddCar);
         }
 
         public IRestResponse AddStoryline(Core.BL.Car.StoryLineServer storyline)
         {
             return Request(ApiConstants.AddStoryline, Method.POST, Newtonsoft.Json.JsonConvert.SerializeObject(storyline),
-                "application/json", typeService: ServiceType.AddStoryline);
+                ApiConstants.MediaTypeJson, typeService: ServiceType.AddStoryline);
         }
 
-        public IRestResponse DeleteCar(int idCar) => Request(ApiConstants.DeleteCar + idCar, Method.DELETE, "", "application/json",
+        public IRestResponse DeleteCar(int idCar) => Request(ApiConstants.DeleteCar + idCar, Method.DELETE, "", ApiConstants.MediaTypeJson,
             typeService: ServiceType.DeleteCar);
 
         public IRestResponse GetCompanyCollection() =>

@@ -32,7 +32,7 @@ namespace Core.Utils
                             Id = token["news_id"].ToString(),
                             Title = title,
                             Message = body,
-                            Type = 1
+                            Type = TypeNotification.News
                         };
                     if (token != null && token["carid_storyLine"] != null)
                         return new SimpleNotification
@@ -40,7 +40,7 @@ namespace Core.Utils
                             Id = token["carid_storyLine"].ToString(),
                             Title = title,
                             Message = body,
-                            Type = 2
+                            Type = TypeNotification.Storyline
                         };
                     if (token != null && token["car_id"] != null)
                         return new SimpleNotification
@@ -48,7 +48,7 @@ namespace Core.Utils
                             Id = token["car_id"].ToString(),
                             Title = title,
                             Message = body,
-                            Type = 3
+                            Type = TypeNotification.Car
                         };
                 }
             }
@@ -61,7 +61,7 @@ namespace Core.Utils
             {
                 Title = title,
                 Message = body,
-                Type = 0
+                Type = TypeNotification.General
             };
         }
     }

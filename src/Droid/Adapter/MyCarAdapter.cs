@@ -76,9 +76,9 @@ namespace Droid.Adapter
                     var content = row.FindViewById<Android.Widget.TextView>(Resource.Id.l_myCar_description);
                     var moreText = row.FindViewById<Android.Widget.TextView>(Resource.Id.tv_readMore);
                     moreText.Visibility = ViewStates.Gone;
-                    topRow.SetFont(@"Quicksand-Bold.ttf");
-                    content.SetFont(@"Aldrich.ttf");
-                    moreText.SetFont(@"Aldrich.ttf");
+                    topRow.SetFont(Core.Fonts.QuicksandBold);
+                    content.SetFont(Core.Fonts.AldrichRegular);
+                    moreText.SetFont(Core.Fonts.AldrichRegular);
                     topRow.Text = AppData.Instance.CurrentCarModel.Model;
                     content.Text = AppData.Instance.CurrentCarModel.Description;
                     moreText.Text = RMyCarDescription.ReadMore;
@@ -86,7 +86,7 @@ namespace Droid.Adapter
                     if (AppData.Instance.UserTypeLogin == TypeApplication.Admin)
                     {
                         var userName = row.FindViewById<TextView>(Resource.Id.civ_userName);
-                        userName.SetFont(@"Aldrich.ttf");
+                        userName.SetFont(Core.Fonts.AldrichRegular);
                         userName.Text = $"{AppData.Instance.CurrentCarModel.FirstName?.ToUpperInvariant()} {AppData.Instance.CurrentCarModel.LastName?.ToUpperInvariant()}";
                         userName.Visibility = ViewStates.Visible;
                     }
@@ -127,10 +127,10 @@ namespace Droid.Adapter
                     // maps to index 0.
                     var storyline = AppData.Instance.StoryLineFindBy()[_items[position].Position - 1];
                     
-                    d.SetFont(@"Quicksand-Bold.ttf");
-                    m.SetFont(@"Quicksand-Bold.ttf");
-                    d2.SetFont(@"Aldrich.ttf");
-                    dl.SetFont(@"Aldrich.ttf");
+                    d.SetFont(Core.Fonts.QuicksandBold);
+                    m.SetFont(Core.Fonts.QuicksandBold);
+                    d2.SetFont(Core.Fonts.AldrichRegular);
+                    dl.SetFont(Core.Fonts.AldrichRegular);
                     switch (AppData.Instance.CurrentCarModel.Status)
                     {
                         case @"entrance": status.SetImageResource(Resource.Drawable.icon_brackets); break;

@@ -3,6 +3,7 @@ using Android.App;
 using Android.Widget;
 using Android.Views;
 using Android.Content;
+using Core;
 using Core.BL;
 using Core.Extensions;
 using Core.Resource.Page;
@@ -54,9 +55,9 @@ namespace Droid.Adapter
 				holder.Email = row.FindViewById<TextView>(Resource.Id.updateUser_email);
 				holder.LastAccess = row.FindViewById<TextView>(Resource.Id.updateUser_lastAccess);
 
-				holder.Name.SetFont("Aldrich.ttf");
-				holder.Email.SetFont("Aldrich.ttf");
-				holder.LastAccess.SetFont("Aldrich.ttf");
+				holder.Name.SetFont(Fonts.AldrichRegular);
+				holder.Email.SetFont(Fonts.AldrichRegular);
+				holder.LastAccess.SetFont(Fonts.AldrichRegular);
 
 				// Storing the holder on the row lets later calls skip FindViewById and font setup.
 				row.Tag = holder;

@@ -40,7 +40,7 @@ namespace Droid.Notification
         private PropertyChangedEventHandler _loginUserHandler;
 
         public NotificationHandler() {
-            PushNotificationManager.Initialize(this, new NotificationFactory(), "YOUR_ONESIGNAL_APP_ID");
+            PushNotificationManager.Initialize(this, new NotificationFactory(), OneSignalAppId);
             // Registering here means the observer lives as long as this instance; Dispose removes
             // it so a disposed handler gets no more lifecycle events.
             ProcessLifecycleOwner.Get().Lifecycle.AddObserver(this);

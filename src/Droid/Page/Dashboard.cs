@@ -29,9 +29,9 @@ namespace Droid.Page
 
         protected override void InitViews()
         {
-            _news.SetFont("Quicksand-Bold.ttf");
-            _cars.SetFont("Quicksand-Bold.ttf");
-            _logout.SetFont("Quicksand-Bold.ttf");
+            _news.SetFont(Core.Fonts.QuicksandBold);
+            _cars.SetFont(Core.Fonts.QuicksandBold);
+            _logout.SetFont(Core.Fonts.QuicksandBold);
             if (AppData.Instance.UserTypeLogin != TypeApplication.Login) _cars.Visibility = ViewStates.Gone;
         }
 

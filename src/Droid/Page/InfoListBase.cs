@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Android.Views;
 using Android.Widget;
+using Core;
 using Int.Droid.Controllers.PagerAnimated;
 using Int.Droid.Extensions;
 
@@ -39,7 +40,7 @@ namespace Droid.Page
 
         protected override void InitViews()
         {
-            PageTitle.SetFont("Quicksand-Bold.ttf");
+            PageTitle.SetFont(Fonts.QuicksandBold);
             Collection = GetDataCollection();
             Pager.Adapter = new PagerAnimatedAdapter<T>(Collection,
                 () => LayoutInflater.Inflate(Resource.Layout.PagerPage, null), (page, item) => InitPage(Holder(page), item));

@@ -44,12 +44,12 @@ namespace Droid.Page
 
         protected override void InitViews()
         {
-            _email.SetFont(@"Quicksand-Bold.ttf");
-            _password.SetFont(@"Quicksand-Bold.ttf");
-            _error.SetFont(@"Quicksand-Bold.ttf");
-            _login.SetFont(@"Quicksand-Bold.ttf");
-            _skip.SetFont(@"Quicksand-Bold.ttf");
-            _forgotPass.SetFont(@"QUICKSAND-REGULAR.OTF");
+            _email.SetFont(Core.Fonts.QuicksandBold);
+            _password.SetFont(Core.Fonts.QuicksandBold);
+            _error.SetFont(Core.Fonts.QuicksandBold);
+            _login.SetFont(Core.Fonts.QuicksandBold);
+            _skip.SetFont(Core.Fonts.QuicksandBold);
+            _forgotPass.SetFont(Core.Fonts.QuicksandRegular);
 
             // Masks the password characters.
             _password.TransformationMethod = new PasswordTransformationMethod();

@@ -43,7 +43,7 @@ namespace Core.REST.Builder
                 mResponse.ServerContent = Tuple.Create<string, List<string>>(response?.Content,
                     new List<string>() {response.ErrorMessage});
                 mResponse.LocalError = Tuple.Create(response.ErrorMessage, response.IsSuccessful ? ErrorType.NoError : ErrorType.ApiGeneralError);
-                if ((int) response.StatusCode == 404)
+                if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
                 {
                     var msg = mResponse.Message;
                     mResponse.LocalError = Tuple.Create(msg, ErrorType.ApiCallBackServer);

@@ -61,12 +61,12 @@ namespace Droid.Page.My
 
         protected override void InitViews()
         {
-            _titleText.SetFont("Quicksand-Bold.ttf");
-            _descTitle.SetFont("Aldrich.ttf");
-            _description.SetFont("Aldrich.ttf");
-            _gallery.SetFont("Aldrich.ttf");
-            _takeAPhoto.SetFont("Aldrich.ttf");
-            _preview.SetFont("Aldrich.ttf");
+            _titleText.SetFont(Fonts.QuicksandBold);
+            _descTitle.SetFont(Fonts.AldrichRegular);
+            _description.SetFont(Fonts.AldrichRegular);
+            _gallery.SetFont(Fonts.AldrichRegular);
+            _takeAPhoto.SetFont(Fonts.AldrichRegular);
+            _preview.SetFont(Fonts.AldrichRegular);
             // A new StorylineToSend is created on every start, so any unsent entry from before is
             // discarded.
             AppData.Instance.StorylineToSend = new StoryLineServer();

@@ -31,8 +31,8 @@ namespace Droid.Page.My
         protected override void InitViews()
         {
             base.InitViews();
-            _fieldSearch.SetFont("Quicksand-Bold.ttf");
-            _buttonSearch.SetFont("Aldrich.ttf");
+            _fieldSearch.SetFont(Fonts.QuicksandBold);
+            _buttonSearch.SetFont(Fonts.AldrichRegular);
 
             if (AppData.Instance.FromNotification)
             {

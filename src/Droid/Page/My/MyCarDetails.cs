@@ -49,8 +49,8 @@ namespace Droid.Page.My
 
         protected override void InitViews()
         {
-            _titleText.SetFont("Quicksand-Bold.ttf");
-            _lblCarLastAccess.SetFont("Aldrich.ttf");
+            _titleText.SetFont(Core.Fonts.QuicksandBold);
+            _lblCarLastAccess.SetFont(Core.Fonts.AldrichRegular);
 
             if (Singleton<AppData>.Instance.UserTypeLogin == TypeApplication.Admin)
             {

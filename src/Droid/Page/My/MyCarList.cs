@@ -33,8 +33,8 @@ namespace Droid.Page.My
         protected override void InitViews()
         {
             base.InitViews();
-            _fieldAddCar.SetFont("Quicksand-Bold.ttf");
-            _buttonAdd.SetFont("Aldrich.ttf");
+            _fieldAddCar.SetFont(Fonts.QuicksandBold);
+            _buttonAdd.SetFont(Fonts.AldrichRegular);
 
             // The flag is cleared at once so that later openings of this list skip the reload.
             if (Singleton<AppData>.Instance.FromNotification)

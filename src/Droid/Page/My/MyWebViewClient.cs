@@ -22,7 +22,7 @@ namespace Droid.Page.My
         public override void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error)
         {
             base.OnReceivedError(view, request, error);
-            if ((int) Build.VERSION.SdkInt < 23) return;
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M) return;
             view.Visibility = ViewStates.Gone;
             Toast.MakeText(_context, Core.Resource.Page.RMyCarDescription.Load360Error, ToastLength.Long).Show();
         }

@@ -123,7 +123,7 @@ namespace Droid.Page.My
         public override void OnReceivedTitle(WebView view, string title)
         {
             base.OnReceivedTitle(view, title);
-            if ((int)Build.VERSION.SdkInt < 23)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M)
             {
                 // A title containing "404", "500" or "error" in any case hides the view and shows
                 // the same error as a missing link.

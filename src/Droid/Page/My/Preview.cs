@@ -48,10 +48,10 @@ namespace Droid.Page.My
         {
             // Shows only the first photo; AddStoryline guarantees the list holds at least one.
             LoadImage(AppData.Instance.UriCollectionDroid.FirstOrDefault().Path, _image);
-            _titleText.SetFont("Quicksand-Bold.ttf");
-            _day.SetFont("Quicksand-Bold.ttf");
-            _month.SetFont("Quicksand-Bold.ttf");
-            _description.SetFont("Aldrich.ttf");
+            _titleText.SetFont(Fonts.QuicksandBold);
+            _day.SetFont(Fonts.QuicksandBold);
+            _month.SetFont(Fonts.QuicksandBold);
+            _description.SetFont(Fonts.AldrichRegular);
             
             // Any status other than the three known ones gets the same dot as "entrance".
             switch (AppData.Instance.CurrentCarModel.Status)

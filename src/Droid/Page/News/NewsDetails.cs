@@ -32,9 +32,9 @@ namespace Droid.Page.News
 
         protected override void InitViews()
         {
-            _title.SetFont("Quicksand-Bold.ttf");
-            _date.SetFont("Aldrich.ttf");
-            _text.SetFont("Aldrich.ttf");
+            _title.SetFont(Fonts.QuicksandBold);
+            _date.SetFont(Fonts.AldrichRegular);
+            _text.SetFont(Fonts.AldrichRegular);
             if (!AppData.Instance.FromNotification)
             {
                 PopulateData();
