@@ -89,7 +89,7 @@ namespace Tests
 
             Assert.True(response.IsSuccessful);
             Assert.Equal(before, App.CarCollections.Select(c => c.IdCar));
-            Assert.Equal(new[] {before[0], before[2]}, App.VisibilCar.Select(c => c.IdCar));
+            Assert.Equal(new[] {before[0], before[2]}, App.VisibleCars.Select(c => c.IdCar));
             App.ReloadCars(() => { });
             Assert.False(App.CarCollections.Single(c => c.IdCar == before[1]).Visible);
         }

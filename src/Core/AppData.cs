@@ -137,12 +137,12 @@ namespace Core
             callback(response);
         }
 
-        public void MarkStorylineAsViewd(int storylineId)
+        public void MarkStorylineAsViewed(int storylineId)
         {
             Singleton<RestCalls>.Instance.ViewStoryline(storylineId);
         }
         
-        public void MarkCarAsViewd(int carId)
+        public void MarkCarAsViewed(int carId)
         {
             Singleton<RestCalls>.Instance.ViewCar(carId);
         }
@@ -178,7 +178,7 @@ namespace Core
 
         public IList<Android.Net.Uri> UriCollectionDroid { get; set; }
 
-        public IList<CarModel> VisibilCar => CarCollections.Where(x => x.Visible).ToList();
+        public IList<CarModel> VisibleCars => CarCollections.Where(x => x.Visible).ToList();
         
         public CarModel CurrentCarModel { get; set; }
 
@@ -434,14 +434,14 @@ namespace Core
             Action start,
             Action<ErrorType> finish)
         {
-            TemplateMethod(callback, start, finish);
+            LoadSharedData(callback, start, finish);
 
             if (UserTypeLogin != TypeApplication.Login) return;
 
             LoginToServer(new UserModel { Email = "admin@admin.com", Password = "admin" },
                 obj =>
                 {
-                    obj.OnResponse(() => { GetCarCollection(objs => { callback(objs); }); });
+                    obj.OnResponse(() => { GetCarCollection(carsResponse => { callback(carsResponse); }); });
                     
                     callback(obj);
                 });
@@ -480,11 +480,11 @@ namespace Core
                             // Local data is cleared only after a successful login, so a failed
                             // login keeps the cached data.
                             ClearPartialData();
-                            TemplateMethod(callback, start);
-                            GetCarCollection(objss => { callback(objss); });
+                            LoadSharedData(callback, start);
+                            GetCarCollection(carsResponse => { callback(carsResponse); });
                             // The user list is fetched only for admins, after the role from the
                             // login reply has been saved.
-                            if (UserTypeLogin == TypeApplication.Admin) GetUsersCollection(objss => { callback(objss); });
+                            if (UserTypeLogin == TypeApplication.Admin) GetUsersCollection(usersResponse => { callback(usersResponse); });
                             callback(obj);
                         }, e => callback(obj));
                         // Runs whether the login succeeded or failed, with that response's error
@@ -492,32 +492,32 @@ namespace Core
                         finish(obj.LocalError.Item2);
                     });
             }
-            else TemplateMethod(callback, start, finish);
+            else LoadSharedData(callback, start, finish);
         }
 
         /// <summary>
         /// Loads in a fixed order: companies, then news, then clients. Each step starts only if the
         /// one before succeeded, and callback receives every reply.
         /// </summary>
-        private void TemplateMethod(Action<IResponseService> callback,
+        private void LoadSharedData(Action<IResponseService> callback,
             Action beforeLoad = null,
             Action<ErrorType> afterLoad = null)
         {
             beforeLoad?.Invoke();
             ErrorType error = ErrorType.NoError;
-            GetCompanyCollection(obj =>
+            GetCompanyCollection(companyResponse =>
             {
-                obj.OnResponse(() =>
+                companyResponse.OnResponse(() =>
                 {
-                    GetNewsCollection(objd =>
+                    GetNewsCollection(newsResponse =>
                     {
-                        objd.OnResponse(() => GetClientCollection(objdd => { error = objdd.LocalError.Item2; callback(objdd); }),
-                            e => error = objd.LocalError.Item2);
-                        callback(objd);
+                        newsResponse.OnResponse(() => GetClientCollection(clientResponse => { error = clientResponse.LocalError.Item2; callback(clientResponse); }),
+                            e => error = newsResponse.LocalError.Item2);
+                        callback(newsResponse);
                     });
-                }, e => error = obj.LocalError.Item2);
+                }, e => error = companyResponse.LocalError.Item2);
 
-                callback(obj);
+                callback(companyResponse);
             });
 
             // Called after the whole chain with the error of the step that failed, or NoError.
@@ -558,7 +558,7 @@ namespace Core
         /// Same matching as SearchCar, but only over visible cars.
         /// </summary>
         public IList<CarModel> SearchCarUser(string name) => 
-            VisibilCar.Where(x => x.Model.ToLowerInvariant().Contains(name)
+            VisibleCars.Where(x => x.Model.ToLowerInvariant().Contains(name)
                                   || x.Frame.ToLowerInvariant().Contains(name)
                                   || (x.FirstName + " " + x.LastName).ToLowerInvariant().Contains(name)).ToList();
 
@@ -594,7 +594,7 @@ namespace Core
                             default:
                                 // A plain user's shared data is reloaded in the background.
                                 // Navigation does not wait for it.
-                                TemplateMethod(retrieveAllDataResponse => { });
+                                LoadSharedData(retrieveAllDataResponse => { });
                                 goNextScreenDashboard();
                                 break;
                         }

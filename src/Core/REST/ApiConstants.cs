@@ -9,15 +9,15 @@ namespace Core.REST
 
         public static string Login = "api/auth/login";
         
-        public static string GelCompanyCollection = "api/company";
+        public static string GetCompanyCollection = "api/company";
 
-        public static string GelCarCollection = "api/cars";
+        public static string GetCarCollection = "api/cars";
         public static string CheckCar = "api/auth/tobeupdate/cars/";
 
-        public static string GelNewsCollection = "api/news";
+        public static string GetNewsCollection = "api/news";
         public static string CheckNews = "api/auth/tobeupdate/news/";
 
-        public static string GelClientCollection = "api/clinics";
+        public static string GetClientCollection = "api/clinics";
         public static string CheckClinics = "api/auth/tobeupdate/clinics/";
         
         public static string CheckStoryline = "api/auth/tobeupdate/storyline/";

@@ -69,9 +69,9 @@ namespace Core.REST
             return Request(ApiConstants.Recovery, Method.POST, body, ApiConstants.MediaTypeJson, typeService: ServiceType.Recovery);
         }
 
-        public IRestResponse AddCar(Core.BL.Contract.ICar login)
+        public IRestResponse AddCar(Core.BL.Contract.ICar car)
         {
-            var body = "{\"code\":" + Newtonsoft.Json.JsonConvert.ToString(login.Code) + "}";
+            var body = "{\"code\":" + Newtonsoft.Json.JsonConvert.ToString(car.Code) + "}";
             return Request(ApiConstants.AddCar, Method.POST, body, ApiConstants.MediaTypeJson, typeService: ServiceType.AddCar);
         }
 
@@ -85,15 +85,15 @@ namespace Core.REST
             typeService: ServiceType.DeleteCar);
 
         public IRestResponse GetCompanyCollection() =>
-            Request(ApiConstants.GelCompanyCollection, Method.GET, typeService: ServiceType.Login);
+            Request(ApiConstants.GetCompanyCollection, Method.GET, typeService: ServiceType.Login);
 
-        public IRestResponse GetCarCollection() => Request(ApiConstants.GelCarCollection, Method.GET, typeService: ServiceType.Car);
+        public IRestResponse GetCarCollection() => Request(ApiConstants.GetCarCollection, Method.GET, typeService: ServiceType.Car);
 
         public IRestResponse GetNewsCollection() =>
-            Request(ApiConstants.GelNewsCollection, Method.GET, typeService: ServiceType.Login);
+            Request(ApiConstants.GetNewsCollection, Method.GET, typeService: ServiceType.Login);
 
         public IRestResponse GetClientCollection() =>
-            Request(ApiConstants.GelClientCollection, Method.GET, typeService: ServiceType.Login);
+            Request(ApiConstants.GetClientCollection, Method.GET, typeService: ServiceType.Login);
 
         public IRestResponse GetUsersCollection() => Request(ApiConstants.GetUsers, Method.GET, typeService: ServiceType.Users);
 

@@ -116,21 +116,21 @@ namespace Droid.Adapter
                 case MyCarItems.ItemType.CarElement:
                     var row2 = _context.LayoutInflater.Inflate(Resource.Layout.MyCar_RowElement, null);
 
-                    var d = row2.FindViewById<TextView>(Resource.Id.l_myCar_date);
-                    var m = row2.FindViewById<TextView>(Resource.Id.l_myCar_month);
-                    var d2 = row2.FindViewById<TextView>(Resource.Id.tv_day);
+                    var day = row2.FindViewById<TextView>(Resource.Id.l_myCar_date);
+                    var month = row2.FindViewById<TextView>(Resource.Id.l_myCar_month);
+                    var summary = row2.FindViewById<TextView>(Resource.Id.tv_day);
                     var image = row2.FindViewById<ImageView>(Resource.Id.iv_image);
                     var status = row2.FindViewById<ImageView>(Resource.Id.iv_image_type);
-                    var dl = row2.FindViewById<TextView>(Resource.Id.tv_lastActivity);
+                    var lastViewed = row2.FindViewById<TextView>(Resource.Id.tv_lastActivity);
 
                     // Position is 1-based, so subtract one to index the storyline list; Position 1
                     // maps to index 0.
                     var storyline = AppData.Instance.StoryLineFindBy()[_items[position].Position - 1];
                     
-                    d.SetFont(Core.Fonts.QuicksandBold);
-                    m.SetFont(Core.Fonts.QuicksandBold);
-                    d2.SetFont(Core.Fonts.AldrichRegular);
-                    dl.SetFont(Core.Fonts.AldrichRegular);
+                    day.SetFont(Core.Fonts.QuicksandBold);
+                    month.SetFont(Core.Fonts.QuicksandBold);
+                    summary.SetFont(Core.Fonts.AldrichRegular);
+                    lastViewed.SetFont(Core.Fonts.AldrichRegular);
                     switch (AppData.Instance.CurrentCarModel.Status)
                     {
                         case @"entrance": status.SetImageResource(Resource.Drawable.icon_brackets); break;
@@ -141,28 +141,28 @@ namespace Droid.Adapter
                     }
                     
                     var date = storyline.CreatedAt.UtsToDateTime();
-                    d2.Text = storyline.SummaryStatus;
-                    d.Text = date.ToString("dd");
+                    summary.Text = storyline.SummaryStatus;
+                    day.Text = date.ToString("dd");
                     // Lower-cased month abbreviation in the current culture.
-                    m.Text = date.ToString("MMM").ToLower();
+                    month.Text = date.ToString("MMM").ToLower();
 
                     if (AppData.Instance.UserTypeLogin == TypeApplication.Admin) {
-                        dl.Text = $"{RAdmin.LastViewed}:\n{storyline?.LastViewed.DateFromEpochSeconds()}";
+                        lastViewed.Text = $"{RAdmin.LastViewed}:\n{storyline?.LastViewed.DateFromEpochSeconds()}";
                     } else {
-                        dl.Visibility = ViewStates.Gone;
+                        lastViewed.Visibility = ViewStates.Gone;
                     }
 
                     //------------------------------------------------------ Image
                     if (_items[position].Position == 1)
                     {
-                        var pms = new RelativeLayout.LayoutParams(
+                        var lineParams = new RelativeLayout.LayoutParams(
                             _context.Resources.GetDimensionPixelSize(Resource.Dimension.systemicon_width),
                             RelativeLayout.LayoutParams.MatchParent)
                         {
                             TopMargin = (int) _context.Resources.GetDimension(Resource.Dimension.systemicon_topMargin)
                         };
-                        pms.AddRule(LayoutRules.CenterHorizontal);
-                        row2.FindViewById<ImageView>(Resource.Id.iv_lineTop).LayoutParameters = pms;
+                        lineParams.AddRule(LayoutRules.CenterHorizontal);
+                        row2.FindViewById<ImageView>(Resource.Id.iv_lineTop).LayoutParameters = lineParams;
                     }
 
                     // Glide shows the placeholder while loading and also on error.
@@ -176,7 +176,7 @@ namespace Droid.Adapter
                         // UI thread and its result is not awaited.
                         if (AppData.Instance.UserTypeLogin == TypeApplication.Login)
                         {
-                            ThreadPool.QueueUserWorkItem(state => { AppData.Instance.MarkStorylineAsViewd(storyline.Id); });
+                            ThreadPool.QueueUserWorkItem(state => { AppData.Instance.MarkStorylineAsViewed(storyline.Id); });
                         }
                         // Called before opening Gallery; its return value is not used here.
                         AppData.Instance.CarImageStoryLineGroup(_items[position].Position - 1);

@@ -144,17 +144,17 @@ namespace Droid.Notification
                     // Set before navigation so the target screen can tell it was opened from a
                     // push.
                     AppData.Instance.FromNotification = true;
-                    // A non-numeric Id leaves idStory at 0, so the screen opens with id 0 rather
+                    // A non-numeric Id leaves newsId at 0, so the screen opens with id 0 rather
                     // than failing.
-                    int.TryParse(((SimpleNotification)notification).Id, out var idStory);
+                    int.TryParse(((SimpleNotification)notification).Id, out var newsId);
                     intent = new Intent(context, typeof(NewsDetails));
-                    intent.PutExtra("news_id", idStory);
+                    intent.PutExtra("news_id", newsId);
                     break;
                 case TypeNotification.Storyline:
                     AppData.Instance.FromNotification = true;
-                    int.TryParse(((SimpleNotification) notification).Id, out var idStream);
+                    int.TryParse(((SimpleNotification) notification).Id, out var storylineCarId);
                     intent = new Intent(context, typeof(MyCarDetails));
-                    intent.PutExtra("carid_storyLine", idStream);
+                    intent.PutExtra("carid_storyLine", storylineCarId);
                     break;
                 case TypeNotification.Car:
                     AppData.Instance.FromNotification = true;

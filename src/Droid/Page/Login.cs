@@ -141,7 +141,7 @@ namespace Droid.Page
             {
                 // Error handling touches views, so it is marshalled to the UI thread; the first
                 // item of LocalError holds the message shown.
-                RunOnUiThread(() => obj.OnResponse(null, objs =>
+                RunOnUiThread(() => obj.OnResponse(null, exception =>
                 {
                     DismissDialog();
                     _error.Text = obj.LocalError.Item1;

@@ -114,7 +114,7 @@ namespace Droid.Page.My
                     // Checked on the worker thread because CurrentCarModel is shared state that
                     // may be null.
                     if (Singleton<AppData>.Instance.CurrentCarModel != null)
-                        Singleton<AppData>.Instance.MarkCarAsViewd(Singleton<AppData>.Instance.CurrentCarModel.IdCar);
+                        Singleton<AppData>.Instance.MarkCarAsViewed(Singleton<AppData>.Instance.CurrentCarModel.IdCar);
                 });
             }
         }

@@ -107,7 +107,7 @@ namespace Droid.Page.My
 
         protected override IList<CarModel> GetDataCollection()
         {
-            return Singleton<AppData>.Instance.VisibilCar;
+            return Singleton<AppData>.Instance.VisibleCars;
         }
 
         protected override void InitPage(PageViewHolder pageView, CarModel pageData)
@@ -192,12 +192,12 @@ namespace Droid.Page.My
         {
             _fieldAddCar.ClearFocus();
             // Collection is the pager's backing list, so it is cleared and refilled in place from
-            // VisibilCar.
+            // VisibleCars.
             Collection.Clear();
 
             var name = _fieldAddCar.Text?.ToLowerInvariant();
 
-            foreach (var car in Singleton<AppData>.Instance.VisibilCar)
+            foreach (var car in Singleton<AppData>.Instance.VisibleCars)
             {
                 var fullname = car.FirstName + " " + car.LastName;
 
@@ -214,7 +214,7 @@ namespace Droid.Page.My
 
             Pager.UpdateCollection(Collection);
             // The search box is emptied after each search, so the next search starts from
-            // VisibilCar again rather than from the filtered list.
+            // VisibleCars again rather than from the filtered list.
             _fieldAddCar.Text = "";
         }
     }
