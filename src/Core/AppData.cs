@@ -258,8 +258,7 @@ namespace Core
             if (rs.ResponseStatus != global::RestSharp.ResponseStatus.Completed) return;
             
             var result = JsonConvert.DeserializeObject<StatusModel>(rs.Content);
-            bool status = result.status;
-            if (status)
+            if (result.status)
             {
                 ReloadCars(() => { });
             }
@@ -308,8 +307,7 @@ namespace Core
         public global::RestSharp.IRestResponse HideCar(int idCar)
         {
             HideOrShowCarLocal(idCar);
-            var result = Singleton<RestCalls>.Instance.DeleteCar(idCar);
-            return result;
+            return Singleton<RestCalls>.Instance.DeleteCar(idCar);
         }
         
         /// <summary>
@@ -321,7 +319,6 @@ namespace Core
         {
             IList<CarModel> copyList = new List<CarModel>();
 
-            // ReSharper disable once TooWide
             for (int i = 0; i < CarCollections.ToList().Count; i++)
             {
                 CarModel model = CarCollections.ToList()[i];
@@ -329,8 +326,7 @@ namespace Core
                 if (model.IdCar == idCar)
                 {
                     model.Visible = visibility;
-                    CarModel copy = model;
-                    copyList.Add(copy);
+                    copyList.Add(model);
                 }
                 else copyList.Add(model);
             }
@@ -382,8 +378,7 @@ namespace Core
             if (rs.ResponseStatus != global::RestSharp.ResponseStatus.Completed) return;
             
             var result = JsonConvert.DeserializeObject<StatusModel>(rs.Content);
-            bool status = result.status;
-            if (status)
+            if (result.status)
             {
                 ReloadNews(() => { });
             }
@@ -395,8 +390,7 @@ namespace Core
             if (rs.ResponseStatus != global::RestSharp.ResponseStatus.Completed) return;
             
             var result = JsonConvert.DeserializeObject<StatusModel>(rs.Content);
-            bool status = result.status;
-            if (status)
+            if (result.status)
             {
                 ReloadClinics(() => { });
             }

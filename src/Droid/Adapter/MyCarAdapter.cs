@@ -72,9 +72,9 @@ namespace Droid.Adapter
                     // Rows are inflated fresh on every call and convertView is never reused, so
                     // each handler below belongs to its own view.
                     var row = _context.LayoutInflater.Inflate(Resource.Layout.MyCar_RowHeader, null);
-                    var topRow = row.FindViewById<Android.Widget.TextView>(Resource.Id.l_myCar_model);
-                    var content = row.FindViewById<Android.Widget.TextView>(Resource.Id.l_myCar_description);
-                    var moreText = row.FindViewById<Android.Widget.TextView>(Resource.Id.tv_readMore);
+                    var topRow = row.FindViewById<TextView>(Resource.Id.l_myCar_model);
+                    var content = row.FindViewById<TextView>(Resource.Id.l_myCar_description);
+                    var moreText = row.FindViewById<TextView>(Resource.Id.tv_readMore);
                     moreText.Visibility = ViewStates.Gone;
                     topRow.SetFont(Core.Fonts.QuicksandBold);
                     content.SetFont(Core.Fonts.AldrichRegular);
@@ -93,7 +93,7 @@ namespace Droid.Adapter
                     
                     // LineCount is only known after layout, so the check is posted to run once the
                     // text has been measured.
-                    content.Post(new Action(() =>
+                    content.Post(() =>
                     {
                         _lineCount = content.LineCount;
                         // Descriptions of four lines or fewer show in full; longer ones are
@@ -101,7 +101,7 @@ namespace Droid.Adapter
                         if (_lineCount <= 4) return;
                         content.SetHeight(content.LineHeight*4);
                         moreText.Visibility = ViewStates.Visible;
-                    }));
+                    });
 
                     moreText.Click += (sender, e) =>
                     {

@@ -90,9 +90,9 @@ namespace Droid.Page
         {
             _email.Hint = RLogin.Email.ToUpperFirst();
             _password.Hint = RLogin.Password.ToUpperFirst();
-            _login.Text = Core.Resource.Page.Translate.Login.RLogin.LoginButton;
-            _skip.Text = Core.Resource.Page.Translate.Login.RLogin.SkipButton;
-            _forgotPass.Text = Core.Resource.Page.Translate.Login.RLogin.Forgot;
+            _login.Text = RLogin.LoginButton;
+            _skip.Text = RLogin.SkipButton;
+            _forgotPass.Text = RLogin.Forgot;
         }
         
         private void _skip_Click(object sender, EventArgs e)

@@ -37,7 +37,7 @@ namespace Droid.Page.My
             if (AppData.Instance.FromNotification)
             {
                 AppData.Instance.FromNotification = false;
-                // A missing "car_id" extra yields -1, which the check at line 53 treats as "keep
+                // A missing "car_id" extra yields -1, which the check below treats as "keep
                 // the current car".
                 var car_id = Intent.GetIntExtra("car_id", -1);
                 // The check and the reload run off the UI thread; only the pager update is sent

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading;
-using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -86,7 +85,7 @@ namespace Droid.Page.My
                     // its result is not awaited.
                     ThreadPool.QueueUserWorkItem(state =>
                     {
-                        Int.Core.Network.Singleton.Singleton<Core.AppData>.Instance.MarkPanoramaAsViewed(currentCar.IdCar);
+                        AppData.Instance.MarkPanoramaAsViewed(currentCar.IdCar);
                     });
                 }
             }
