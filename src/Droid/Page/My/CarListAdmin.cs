@@ -128,9 +128,9 @@ namespace Droid.Page.My
             AppData.Instance.CurrentCarModel = e.PageData;
             // The StoryLine list is reversed in place; InitCollection reads the cars again before
             // the next click, so each click reverses a list in stored order.
-            var reversedList = e.PageData.StoryLine;
-            reversedList.Reverse();
-            var firstStoryLine = reversedList.FirstOrDefault();
+            var storyLine = e.PageData.StoryLine;
+            storyLine.Reverse();
+            var firstStoryLine = storyLine.FirstOrDefault();
 
             // The dialog is dismissed in the finally block, so it closes even if the storyline
             // check throws.
